@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public partial class InstantiatePrefabSpawn : MonoBehaviour {
+	public GameObject[] m_spawnPrefab;
+	private List<GameObject> m_spawnedMobs;
 	public InstantiatePrefabSpawn() {
 		m_spawnedMobs = new List<GameObject>();
 	}
