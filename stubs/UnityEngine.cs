@@ -152,6 +152,7 @@ public class AssetBundle
     public static AssetBundle LoadFromStream(Stream stream)
     {
         var bundle = new AssetBundle();
+        var assembly = typeof(AssetBundle).Assembly;
         using var reader = new StreamReader(stream);
         for (var line = reader.ReadLine(); line != null; line = reader.ReadLine())
         {
@@ -163,7 +164,6 @@ public class AssetBundle
             var prefab = new GameObject(words[0]);
             foreach (var componentName in words.Skip(1))
             {
-                var assembly = typeof(AssetBundle).Assembly;
                 prefab.AddComponent(assembly.GetType(componentName) ?? assembly.GetType("UnityEngine." + componentName, true));
             }
             bundle.m_prefabs.Add(prefab.name, prefab);
