@@ -19,17 +19,17 @@ public partial class InstantiatePrefabSpawn : MonoBehaviour {
 			// enabled, so they leave this object's parent and continue after this component is
 			// destroyed.
 			go.transform.SetParent(ZNetScene.instance.m_netSceneRoot.transform);
-			Cycle<ZNetView>(go);
-			Cycle<ZSyncTransform>(go);
-			Cycle<ZSyncAnimation>(go);
-			Cycle<MonsterAI>(go);
-			Cycle<VisEquipment>(go);
-			Cycle<Humanoid>(go);
+			EnableComponent<ZNetView>(go);
+			EnableComponent<ZSyncTransform>(go);
+			EnableComponent<ZSyncAnimation>(go);
+			EnableComponent<MonsterAI>(go);
+			EnableComponent<VisEquipment>(go);
+			EnableComponent<Humanoid>(go);
 		}
 	}
-	private void Cycle<T>(GameObject _gameObject) where T : MonoBehaviour {
-		var netView = _gameObject.GetComponent<T>();
+	private void EnableComponent<T>(GameObject _gameObject) where T : MonoBehaviour {
+		var component = _gameObject.GetComponent<T>();
 		// Throws if the object lacks T; components are only enabled, never disabled.
-		netView.enabled = true;
+		component.enabled = true;
 	}
 }
